@@ -15,7 +15,7 @@ namespace NovelQCSystemPlanarSensitivityExample
             NovelGeneralActivity.NovelGeneralActivity activity = (NovelGeneralActivity.NovelGeneralActivity)creator.CreateObject(creator.GFClassList[0]);
             activity.Init();
 
-            // 测量活度 1 h before the acquisition; the residual 10 min after.
+            // The dose is measured 1 h before the acquisition, the residual 10 min later.
             DateTime dtAcquisition = DateTime.Now;
             NovelSystemPlanarSensitivityPanel spsPanel = (NovelSystemPlanarSensitivityPanel)activity.ActivityDisplayWidget;
             foreach (ShareLibraryWPF.ScanActivitySetingParams activityParams in new[] { spsPanel.Params.Det1Param, spsPanel.Params.Det2Param })
