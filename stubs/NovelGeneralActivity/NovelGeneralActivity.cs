@@ -53,7 +53,7 @@ namespace NovelGeneralActivity
 
     public class NovelActivityInputer
     {
-        public NovelDataSource DataSource { get; set; } = new NovelDataSource();
+        public NovelDataSource DataSource { get; } = new NovelDataSource();
     }
 
     public abstract class NovelGeneralActivity : NovelProtocolInterface.INovelActivity
