@@ -26,8 +26,7 @@ namespace NovelQCSystemPlanarSensitivityActivityNS
             switch (strClassName)
             {
                 case nameof(NovelQCSystemPlanarSensitivityActivity):
-                    NovelGeneralActivity.NovelGeneralActivity qcSysPlaSensAct = new NovelQCSystemPlanarSensitivityActivity();
-                    ob = qcSysPlaSensAct;
+                    ob = new NovelQCSystemPlanarSensitivityActivity();
                     break;
                 default:
                     
