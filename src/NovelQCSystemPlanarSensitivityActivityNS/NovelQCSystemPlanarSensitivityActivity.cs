@@ -36,7 +36,7 @@ namespace NovelQCSystemPlanarSensitivityActivityNS
             if (nRet == 0)
             {
                 _ActivityDisplayWidget = new NovelSystemPlanarSensitivityPanel();
-                _ActivityDisplayWidget.Activity = this as NovelProtocolInterface.INovelActivity;
+                _ActivityDisplayWidget.Activity = this;
 
                 m_spsFirstDetProcessUnit.Activity = this;
                 m_spsSecondDetProcessUnit.Activity = this;
