@@ -113,8 +113,7 @@ namespace NovelQCSystemPlanarSensitivityActivityNS
         /// </summary>
         public void UpdateResultsWidget(SPSResultsParam results)
         {
-            string strTemp = "探测器" + results.nDetectorSn.ToString();
-            QCValueTable.SetValueData("DetectorName", strTemp);
+            QCValueTable.SetValueData("DetectorName", "探测器" + results.nDetectorSn.ToString());
             QCValueTable.SetValueData("IsotopeName", results.strIsotope);
             QCValueTable.SetValueData("AcquisitionTime", results.dtQC.ToString());
             QCValueTable.SetValueData("CollimatorGridName", results.strCollType);
@@ -180,8 +179,8 @@ namespace NovelQCSystemPlanarSensitivityActivityNS
             {
                 NovelMedical.Curves.Common.PointC pointC = new NovelMedical.Curves.Common.PointC();
 
-                pointC.X = Convert.ToDouble(results.list_Di[i]);
-                pointC.Y = Convert.ToDouble(results.list_Ri[i]);
+                pointC.X = results.list_Di[i];
+                pointC.Y = results.list_Ri[i];
 
                 oriDetPointsList.Add(pointC);
             }
@@ -197,12 +196,11 @@ namespace NovelQCSystemPlanarSensitivityActivityNS
             {
                 NovelMedical.Curves.Common.PointC pointC = new NovelMedical.Curves.Common.PointC();
 
-                pointC.X = Convert.ToDouble(results.list_Di[i]);
+                pointC.X = results.list_Di[i];
 
                 // Fit model R(d) = C0 + C1·e^(−C2·d). For example, C0=10, C1=100, C2=0.1 and d=10
                 // give 10 + 100·e^(−1) ≈ 46.79.
-                double nCountRate = results.fC0 + results.fC1 * Math.Exp(-results.fC2 * results.list_Di[i]);
-                pointC.Y = nCountRate;
+                pointC.Y = results.fC0 + results.fC1 * Math.Exp(-results.fC2 * results.list_Di[i]);
 
                 fitDetPointsList.Add(pointC);
             }
